@@ -6,7 +6,7 @@ using System.Text;
 
 namespace Privenia
 {
-    // helpers; the ones named Safe... never throw
+    // helpers; the ones named Safe... never throw, SafeUrlGetToTempFile aside
     public static partial class Utils
     {
         public static String AppVer()
