@@ -1086,7 +1086,8 @@ namespace Fotofi
             PhotoInfoForList photoInfoForList = new PhotoInfoForList();
             photoInfoForList.Photo = pi;
             photoInfoForList.ThumbnailPath = Path.Combine(AppDataThumbnailsDir(), pi.PhotoInfo.GetThumbnailFileName());
-            photoInfoForList.FileSize =new FileInfo(pi.DownloadedPath).Length;
+            FileInfo fileInfo = new FileInfo(pi.DownloadedPath);
+            photoInfoForList.FileSize = fileInfo.Exists ? fileInfo.Length : 0;
             photoInfoForList.Size = pi.PhotoInfo.Sizes.GetOriginalOrLargest();
             return photoInfoForList;
         }
