@@ -198,8 +198,7 @@ namespace Fotofi
                     return;
                 // download thumbnail file in background
                 String thumbFileName = photo.GetThumbnailFileName();
-                var foo = DatabaseRoot.PhotosByThumbnailFileName[thumbFileName];
-                if (foo == null)
+                if (DatabaseRoot.PhotosByThumbnailFileName[thumbFileName] == null)
                 {
                     DatabaseRoot.PhotosByThumbnailFileName[thumbFileName] = dbPhotoInfo;
                 }
@@ -298,8 +297,7 @@ namespace Fotofi
             // photos already shown stay in the panel when loading more, so keep their info
             if (prevSearchOptions == null)
                 imageToPhotoInfo.Clear();
-            Action<PhotoSearchOptions, SearchInfo> a = new Action<PhotoSearchOptions, SearchInfo>(FlickrSearchBackground);
-            a.BeginInvoke(options, currentSearchInfo, null, null);
+            new Action<PhotoSearchOptions, SearchInfo>(FlickrSearchBackground).BeginInvoke(options, currentSearchInfo, null, null);
         }
 
         private void buttonSearch_Click(object sender, RoutedEventArgs e)
